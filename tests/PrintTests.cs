@@ -20,12 +20,11 @@ namespace FireFormPDF.Tests
     {
         private static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
 
-        /// <summary>Runs print and returns the text of each PDF it adds to ~/PDF, waiting 60 s at most.</summary>
+        /// <summary>Runs print and returns the first page of each PDF it adds to ~/PDF, waiting 60 s at most.</summary>
         private static List<Page> Printed(Action print, int count)
         {
             var before = Directory.Exists(Folder) ? Directory.GetFiles(Folder).ToHashSet() : new HashSet<string>();
             print();
-            var pages = new List<Page>();
             DateTime end = DateTime.Now.AddSeconds(60);
             while (DateTime.Now < end)
             {
@@ -47,17 +46,12 @@ namespace FireFormPDF.Tests
             throw new TimeoutException("the printer wrote no PDF into " + Folder);
         }
 
-        private static string Text(Page page)
-        {
-            return string.Join(" ", page.GetWords().Select(w => w.Text));
-        }
-
         [Fact]
         public void InputLayoutPrintsOneJobEachForm()
         {
             var forms = new List<object> { PrintToPdfTests.Form("Printed Alpha"), PrintToPdfTests.Form("Printed Beta") };
 
-            var pages = Printed(() => new Print_5100_1096_2025_IN().Print(forms, new PrintParameters()), 2).Select(Text).ToList();
+            var pages = Printed(() => new Print_5100_1096_2025_IN().Print(forms, new PrintParameters()), 2).Select(p => p.Text).ToList();
 
             Assert.Equal(2, pages.Count);
             Assert.Single(pages, p => p.Contains("Printed Alpha"));
@@ -69,7 +63,7 @@ namespace FireFormPDF.Tests
         {
             var forms = new List<object> { PrintToPdfTests.Form("Printed Gamma") };
 
-            var pages = Printed(() => new Print_5100_1096_2025_OUTPUT().Print(forms, new PrintParameters()), 1).Select(Text).ToList();
+            var pages = Printed(() => new Print_5100_1096_2025_OUTPUT().Print(forms, new PrintParameters()), 1).Select(p => p.Text).ToList();
 
             Assert.Contains("Printed Gamma", pages.Single());
             Assert.Contains("Output", pages.Single());
