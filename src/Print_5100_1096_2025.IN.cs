@@ -9,7 +9,6 @@ using FireFormInterfaces.Forms2025;
 using FireFormData.Forms2025;
 using FireFormCode;
 using System.Linq;
-using Forms2025_Interfaces;
 
 namespace FireFormPDF.Forms2025
 {

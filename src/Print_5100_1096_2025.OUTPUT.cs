@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using FireFormInterfaces;
 
-using Forms2025_Interfaces;
 using FireFormInterfaces.Forms2025;
 using FireFormData.Forms2025;
 using System.Linq;

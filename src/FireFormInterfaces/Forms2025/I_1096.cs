@@ -7,7 +7,3 @@ namespace FireFormInterfaces.Forms2025
     {
     }
 }
-
-namespace Forms2025_Interfaces
-{
-}
