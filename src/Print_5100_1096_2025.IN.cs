@@ -47,18 +47,18 @@ namespace FireFormPDF.Forms2025
                 throw new Exception("No printable forms found");
             }
 
-            List<List<FieldData>> formsData = new List<List<FieldData>>();
+            List<List<FieldData>> fieldsData = new List<List<FieldData>>();
 
             //itterate through the forms
             foreach (I_1096 item in list)
             {
                 var instance = item as FireFormData.Forms2025._1096;
                 var data = instance.ToFieldData();
-                formsData.Add(data);
+                fieldsData.Add(data);
             }
 
             // fill forms/page data
-            var layout = FillFormsData(formsData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Change, parameters.DefaultData);
+            var layout = FillFormsData(fieldsData, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Change, parameters.DefaultData);
 
 
             Assembly assembly = Assembly.GetExecutingAssembly();
@@ -79,12 +79,12 @@ namespace FireFormPDF.Forms2025
             string path = Path.GetTempFileName();
             generate.Save(path);
             // return stream form temporary file
-            var stream2 = new MemoryStream(File.ReadAllBytes(path));
+            var pdf = new MemoryStream(File.ReadAllBytes(path));
             // Rewound so the caller reads the PDF from its first byte.
-            stream2.Position = 0;
+            pdf.Position = 0;
             File.Delete(path);
 
-            return stream2;
+            return pdf;
         }
 
         public void Print(List<object> forms, PrintParameters parameters)
@@ -152,13 +152,13 @@ namespace FireFormPDF.Forms2025
 
                         foreach (FieldData item in form)
                         {
-                            FieldData a = item.Clone();
-                            if (a.Name.Contains("#"))
+                            FieldData copy = item.Clone();
+                            if (copy.Name.Contains("#"))
                             {
-                                a.Name = a.Name + x.ToString();
+                                copy.Name = copy.Name + x.ToString();
                             }
 
-                            newUniqueData.Add(a);
+                            newUniqueData.Add(copy);
                         }
 
                         if (defaultData.Count > 0)
@@ -181,12 +181,12 @@ namespace FireFormPDF.Forms2025
                     foreach (FieldData item in form)
                     {
                         
-                        FieldData a = item.Clone();
-                        if (a.Name.Contains("#"))
+                        FieldData copy = item.Clone();
+                        if (copy.Name.Contains("#"))
                         {
-                            a.Name = a.Name + formNo.ToString();
+                            copy.Name = copy.Name + formNo.ToString();
                         }
-                        newUniqueData.Add(a);
+                        newUniqueData.Add(copy);
                     }
                     if (defaultData.Count > 0)
                     {

@@ -78,12 +78,12 @@ namespace FireFormPDF.Forms2025
             string path = Path.GetTempFileName();
             generate.Save(path);
             // return stream form temporary file
-            var stream2 = new MemoryStream(File.ReadAllBytes(path));
+            var pdf = new MemoryStream(File.ReadAllBytes(path));
             // Position reset so readers start at the beginning of the PDF.
-            stream2.Position = 0;
+            pdf.Position = 0;
             File.Delete(path);
 
-            return stream2;
+            return pdf;
         }
 
         public void Print(List<object> forms, PrintParameters parameters)
@@ -149,13 +149,13 @@ namespace FireFormPDF.Forms2025
 
                         foreach (FieldData item in form)
                         {
-                            FieldData a = item.Clone();
-                            if (a.Name.Contains("#"))
+                            FieldData copy = item.Clone();
+                            if (copy.Name.Contains("#"))
                             {
-                                a.Name = a.Name + x.ToString();
+                                copy.Name = copy.Name + x.ToString();
                             }
 
-                            newUniqueData.Add(a);
+                            newUniqueData.Add(copy);
                         }
 
                         if (defaultData.Count > 0)
@@ -178,12 +178,12 @@ namespace FireFormPDF.Forms2025
                     foreach (FieldData item in form)
                     {
                         
-                        FieldData a = item.Clone();
-                        if (a.Name.Contains("#"))
+                        FieldData copy = item.Clone();
+                        if (copy.Name.Contains("#"))
                         {
-                            a.Name = a.Name + formNo.ToString();
+                            copy.Name = copy.Name + formNo.ToString();
                         }
-                        newUniqueData.Add(a);
+                        newUniqueData.Add(copy);
                     }
                     if (defaultData.Count > 0)
                     {
