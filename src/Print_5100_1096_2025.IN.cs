@@ -49,7 +49,7 @@ namespace FireFormPDF.Forms2025
 
             List<List<FieldData>> fieldsData = new List<List<FieldData>>();
 
-            //itterate through the forms
+            //iterate through the forms
             foreach (I_1096 item in list)
             {
                 var instance = item as FireFormData.Forms2025._1096;
@@ -78,7 +78,7 @@ namespace FireFormPDF.Forms2025
             // memory and deleted before returning.
             string path = Path.GetTempFileName();
             generate.Save(path);
-            // return stream form temporary file
+            // return stream from temporary file
             var pdf = new MemoryStream(File.ReadAllBytes(path));
             // Rewound so the caller reads the PDF from its first byte.
             pdf.Position = 0;
@@ -97,7 +97,7 @@ namespace FireFormPDF.Forms2025
 
             List<List<FieldData>> fieldsData = new List<List<FieldData>>();
 
-            //itterate through the forms
+            //iterate through the forms
             foreach (I_1096 item in list)
             {
                 var instance = item as FireFormData.Forms2025._1096;
@@ -194,7 +194,7 @@ namespace FireFormPDF.Forms2025
                         newUniqueData.AddRange(tempDefaultData);
                     }
 
-                    //when pagage needs to be fiinalized, add it to the output
+                    //when page needs to be finalized, add it to the output
                     if (formNo >= numberOfFormsPerPage)
                     {
                         output.Add(newUniqueData);

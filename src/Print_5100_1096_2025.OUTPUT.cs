@@ -49,7 +49,7 @@ namespace FireFormPDF.Forms2025
 
             List<List<FieldData>> fieldsData = new List<List<FieldData>>();
 
-            //itterate through the forms
+            //iterate through the forms
             foreach (I_1096 item in list)
             {
                 var instance = item as FireFormData.Forms2025._1096;
@@ -77,7 +77,7 @@ namespace FireFormPDF.Forms2025
             // so the returned stream does not depend on disk.
             string path = Path.GetTempFileName();
             generate.Save(path);
-            // return stream form temporary file
+            // return stream from temporary file
             var pdf = new MemoryStream(File.ReadAllBytes(path));
             // Position reset so readers start at the beginning of the PDF.
             pdf.Position = 0;
@@ -96,7 +96,7 @@ namespace FireFormPDF.Forms2025
 
             List<List<FieldData>> fieldsData = new List<List<FieldData>>();
 
-            //itterate through the forms
+            //iterate through the forms
             foreach (I_1096 item in list)
             {
                 var instance = item as FireFormData.Forms2025._1096;
@@ -191,7 +191,7 @@ namespace FireFormPDF.Forms2025
                         newUniqueData.AddRange(tempDefaultData);
                     }
 
-                    //when pagage needs to be fiinalized, add it to the output
+                    //when page needs to be finalized, add it to the output
                     if (formNo >= numberOfFormsPerPage)
                     {
                         output.Add(newUniqueData);
